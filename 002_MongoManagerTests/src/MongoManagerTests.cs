@@ -23,10 +23,15 @@ namespace MongoManager.Tests
         {
             // These maps let a Document be turned into a User and back through the custom
             // converters; they are registered again each time the class is constructed.
-            Mapper.CreateMap<Document, User>()
-                  .ConvertUsing<DocumentToUserConverter>();
-            Mapper.CreateMap<User, Document>()
-                  .ConvertUsing<UserToDocumentConverter>();
+            // Initialize throws when called again, so the earlier registration is reset first.
+            Mapper.Reset();
+            Mapper.Initialize(cfg =>
+            {
+                cfg.CreateMap<Document, User>()
+                   .ConvertUsing<DocumentToUserConverter>();
+                cfg.CreateMap<User, Document>()
+                   .ConvertUsing<UserToDocumentConverter>();
+            });
         }
 
         private const string DATABASE_NAME = "MongoManagerTestDB";
@@ -64,6 +69,23 @@ namespace MongoManager.Tests
             {
                 mgr.Delete(user);
             }
+        }
+
+        /// <summary>
+        /// Test case for the constructors: each reaches the server that its hosts name, a pair by
+        /// its left server.
+        /// </summary>
+        [TestMethod]
+        public void TestOpen()
+        {
+            User user = new User();
+            user.UserName = "MyTest1";
+            new MongoManager<User>(DATABASE_NAME, "Users").Save(ref user);
+
+            Assert.AreEqual(1, new MongoManager<User>(DATABASE_NAME, "Users", "localhost", 27017).FindAll().Count);
+            Assert.AreEqual(1, new MongoManager<User>(DATABASE_NAME, "Users", "localhost", 27017, "otherhost", 27018).FindAll().Count);
+            Assert.AreEqual(1, new MongoManager<User>(DATABASE_NAME, "Users", "localhost", 27017, "otherhost", 27018, true).FindAll().Count);
+            Assert.AreEqual(0, new MongoManager<User>(DATABASE_NAME, "Users", "localhost", 27018).FindAll().Count);
         }
 
         /// <summary>
@@ -229,6 +251,14 @@ namespace MongoManager.Tests
             // After Save, the ID is expected to be filled on the ref argument, showing that it was
             // stored.
             Assert.IsTrue(!string.IsNullOrEmpty(user1.ID));
+
+            // Load queries by the saved user's fields, without its ID, and returns the stored
+            // record with its ID.
+            User query = new User();
+            query.UserName = user1.UserName;
+            query.EmailAddress = user1.EmailAddress;
+            User loaded = mgr.Load(query);
+            Assert.AreEqual(user1.ID, loaded.ID);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace MongoManager.Tests.Converters
     /// </summary>
     public class DocumentToUserConverter : ITypeConverter<Document, User>
     {
-        public User Convert(Document source)
+        public User Convert(Document source, User destination, ResolutionContext context)
         {
             User user = new User();
 

@@ -12,7 +12,7 @@ namespace MongoManager.Tests.Converters
     /// </summary>
     public class UserToDocumentConverter : ITypeConverter<User, Document>
     {
-        public Document Convert(User source)
+        public Document Convert(User source, Document destination, ResolutionContext context)
         {
             Document document = new Document();
 
