@@ -119,10 +119,9 @@ namespace MongoManager
             {
                 Collection.Insert(document);
                 // The new ID is read back by querying with the same mapped fields, and the ID of
-                // the first match is taken. An item whose fields match an older record can receive
-                // that record's ID.
+                // the last match, the record just stored, is taken.
                 List<T> list = Find(item);
-                item.ID = list[0].ID;
+                item.ID = list[list.Count - 1].ID;
             }
             else
                 Collection.Update(document);            

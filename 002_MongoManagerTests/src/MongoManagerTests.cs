@@ -164,6 +164,25 @@ namespace MongoManager.Tests
         }
 
         /// <summary>
+        /// Test case for the Save method: two users with equal fields are given different IDs.
+        /// </summary>
+        [TestMethod]
+        public void TestInsertSameFields()
+        {
+            MongoManager<User> mgr = new MongoManager<User>(DATABASE_NAME, "Users");
+
+            User user1 = new User();
+            user1.UserName = "MyTest1";
+            mgr.Save(ref user1);
+
+            User user2 = new User();
+            user2.UserName = "MyTest1";
+            mgr.Save(ref user2);
+
+            Assert.AreNotEqual(user1.ID, user2.ID);
+        }
+
+        /// <summary>
         /// Test case for the Save method upon record update.
         /// </summary>
         [TestMethod]
