@@ -50,10 +50,9 @@ namespace MongoManager
             _databaseName = databaseName;
             _collectionName = collectionName;
 
-            // The server pair is used only when both rightHost differs from "localhost" and
-            // rightPort differs from 27017. A right server on localhost, or on port 27017 with any
-            // host, is ignored, and only the left server is used.
-            if (rightHost != "localhost" && rightPort != 27017)
+            // The shorter constructors pass localhost:27017 as the right server to mean no pair,
+            // so the pair is used whenever the right server differs from that, in host or port.
+            if (rightHost != "localhost" || rightPort != 27017)
                 _mongo = new Mongo(leftHost, leftPort, rightHost, rightPort, slaveOk);
             else
                 _mongo = new Mongo(leftHost, leftPort);
