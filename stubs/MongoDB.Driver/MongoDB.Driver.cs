@@ -18,14 +18,13 @@ namespace MongoDB.Driver
         private static readonly Dictionary<string, Dictionary<string, Database>> _servers =
             new Dictionary<string, Dictionary<string, Database>>();
 
-        private readonly string _host;
-        private readonly int _port;
+        // The server that this connection reaches, as "host:port".
+        private readonly string _server;
         private Dictionary<string, Database> _databases;
 
         public Mongo(string host, int port)
         {
-            _host = host;
-            _port = port;
+            _server = host + ":" + port;
         }
 
         /// <summary>
@@ -39,7 +38,7 @@ namespace MongoDB.Driver
 
         public void Connect()
         {
-            _databases = Store.GetOrAdd(_servers, _host + ":" + _port);
+            _databases = Store.GetOrAdd(_servers, _server);
         }
 
         public Database getDB(string name)
