@@ -117,10 +117,9 @@ namespace MongoManager
             if (String.IsNullOrEmpty(item.ID))
             {
                 Collection.Insert(document);
-                // The new ID is read back by querying with the same mapped fields, and the ID of
-                // the last match, the record just stored, is taken.
-                List<T> list = Find(item);
-                item.ID = list[list.Count - 1].ID;
+                // Insert gives the document its new "_id", so the ID is read back from the
+                // document itself, not from a query that older records with the same fields match.
+                item.ID = Mapper.Map<Document, T>(document).ID;
             }
             else
                 Collection.Update(document);            
