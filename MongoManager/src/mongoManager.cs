@@ -97,6 +97,10 @@ namespace MongoManager
             Document document = Mapper.Map<T, Document>(item);
             Document resultsDoc = Collection.FindOne(document);
 
+            // With no matching record there is nothing to map, and the result is the default.
+            if (resultsDoc == null)
+                return default(T);
+
             T resultsItem = Mapper.Map<Document,T>(resultsDoc);
 
             return resultsItem;

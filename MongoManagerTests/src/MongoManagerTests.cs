@@ -278,6 +278,10 @@ namespace MongoManager.Tests
             query.EmailAddress = user1.EmailAddress;
             User loaded = mgr.Load(query);
             Assert.AreEqual(user1.ID, loaded.ID);
+
+            // A user that matches no stored record loads as null.
+            query.UserName = "MyTest2";
+            Assert.IsNull(mgr.Load(query));
         }
     }
 }
